@@ -79,7 +79,7 @@ public class BonusBugManager : MonoBehaviour {
 	}
 	
 	private void OnPlayerStreaksChanged(Player.StreaksChangedMessage msg) {
-		if (msg.StreakType == Player.StreakType.Positive) {
+		if (msg.StreakType == Player.StreakType.Squish) {
 			if (msg.NewValue > 0 && msg.NewValue > msg.OldValue) {
 				Pool += poolStreakFactor * msg.NewValue;
 			}

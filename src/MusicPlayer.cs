@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 public class MusicPlayer : MonoBehaviour
 {
@@ -14,8 +15,9 @@ public class MusicPlayer : MonoBehaviour
 		StartCoroutine("PlayMusic", delay);
 	}
 	
-	void PlayMusic()
+	IEnumerator PlayMusic(float delay)
 	{
+		yield return new WaitForSeconds(delay);
 	    Game.SoundManager.PlayMusic(music, fadeInTime, volume);
 	}
 

@@ -8,8 +8,7 @@
  */
 using UnityEngine;
 using System.Collections.Generic;
-using Buzz;
-using Game;
+using static Game;
 
 public class PersistenceManager : MonoBehaviour 
 {
@@ -152,10 +151,10 @@ public class PersistenceManager : MonoBehaviour
 	
 	void Start()
 	{
-		EventManager.AddListener<Player.StreaksChangedMessage>(OnPlayerStreaksChanged);
-		EventManager.AddListener<GameDirector.GameStateChangedMessage>(OnGameStateChanged);
-		EventManager.AddListener<Player.SquishMessage>(OnBugSquished);
-		EventManager.AddListener<Player.MultiSquishMessage>(OnMultiSquish);
+		Game.EventManager.AddListener<Player.StreaksChangedMessage>(OnPlayerStreaksChanged);
+		Game.EventManager.AddListener<GameDirector.GameStateChangedMessage>(OnGameStateChanged);
+		Game.EventManager.AddListener<Player.SquishMessage>(OnBugSquished);
+		Game.EventManager.AddListener<Player.MultiSquishMessage>(OnMultiSquish);
 		
 		InitDifficultyInfo();
 		InitStats();
@@ -257,6 +256,7 @@ public class PersistenceManager : MonoBehaviour
 
 	public void ShowLeaderboards()
 	{
+		osp.Show();
 	}
 
 	public void ShowLeaderboard(LeaderboardId id)
