@@ -63,7 +63,7 @@ public abstract class GameTest : IDisposable
 	protected static GameDirector Playing(Game.DifficultyMode mode = Game.DifficultyMode.Normal, float duration = 90, bool quiet = true)
 	{
 		GameDirector director = Garden(mode, duration);
-		Engine.Run(5.1f);
+		Engine.Run(5.3f);
 		Assert.Equal(GameDirector.GameState.Playing, director.State);
 		if (quiet) One<SpawnScheduler>().enabled = false;
 		return director;

@@ -38,4 +38,162 @@ public class JobTests : GameTest
 		Engine.Click(320, 480);
 		Assert.Equal("menu", Application.loadedLevelName);
 	}
+
+	[Fact]
+	public void Job03_MenuStoresTheChoiceFadesOutAndLoadsTheGarden()
+	{
+		Boot();
+		Engine.Run(3);
+		Assert.Equal("menu", Application.loadedLevelName);
+		Assert.True(Shows("background") && Shows("logo") && Shows("easyButtonStyle") && Shows("normalButtonStyle"));
+		Animation animation = One<MainMenu>().animation;
+		Assert.True(animation.IsPlaying("intro"));
+		Engine.Run(3);
+		Assert.True(animation.IsPlaying("idleWiggle") || animation.IsPlaying("idleBlink"));
+
+		ClickItem("openFeintButtonStyle");
+		Assert.True(Logged("[Kongregate] ShowSignIn"));
+
+		ClickItem("hardButtonStyle");
+		Assert.Equal(Game.DifficultyMode.Hard, Game.Difficulty);
+		Assert.Equal(1, Count("startButtonSound1") + Count("startButtonSound2"));
+		Assert.Equal(ScreenFade.FadeMode.FadeOut, All<ScreenFade>().Last().fadeMode);
+		Assert.True(Game.SoundManager.IsFadingMusic);
+		Assert.True(Shows("hardButtonStyle.active"));
+		Engine.Run(1.5f);
+		Assert.Equal("garden", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void Job04_OptionsToggleAndSaveSettingsAndShowCredits()
+	{
+		Boot();
+		Engine.Run(3);
+		ClickItem("optionMenuStyle");
+		Assert.True(Shows("Options"));
+		ClickItem("Sound FX: ON");
+		Assert.False(Game.SoundManager.SoundFxEnabled);
+		Assert.Equal(0, PlayerPrefs.GetInt("settings.sound", 1));
+		ClickItem("Music: ON");
+		Assert.False(Game.SoundManager.MusicEnabled);
+		Assert.False(Game.SoundManager.IsPlayingMusic);
+		Assert.Equal(0, PlayerPrefs.GetInt("settings.music", 1));
+		ClickItem("Show FPS: OFF");
+		ClickItem("Cheats: OFF");
+		Assert.True(Game.ShowFPS && Game.Cheats);
+		ClickItem("Credits");
+		Assert.True(Shows("Credits") && Shows("CODE & CONCEPT"));
+		ClickItem("Back");
+		Assert.True(Shows("Options"));
+		ClickItem("Back");
+		Engine.Frame();
+		Assert.False(Shows("Options"));
+		Assert.Null(One<OptionMenu>());
+	}
+
+	[Fact]
+	public void Job05_RoundStartShowsTheBestScoreAndCountsDownThenStartsTheSpawner()
+	{
+		PlayerPrefs.SetInt("Stat.BestScoreEasy", 4321);
+		GameDirector director = Garden(Game.DifficultyMode.Easy);
+		Engine.Frame();
+		Assert.True(Shows("GET READY!") && Shows("Highscore: 4,321"));
+		Engine.Run(1.1f);
+		Assert.True(Shows("3..."));
+		Assert.Equal(1, Count("initialCountdownTickSound"));
+		Engine.Run(3);
+		Assert.True(Shows("GO!!!"));
+		Assert.Equal(1, Count("initialCountdownGoSound"));
+		Assert.Equal(GameDirector.GameState.Starting, director.State);
+		Engine.Run(1);
+		Assert.Equal(GameDirector.GameState.Playing, director.State);
+		Assert.Equal("EasySpawner(Clone)", One<BugSpawner>().name);
+		Assert.Same(director.transform, One<BugSpawner>().transform.parent);
+	}
+
+	[Fact]
+	public void Job06_BugsSpawnInTheSpawnAreaAndWalkInsideTheAreaToTheGoal()
+	{
+		Playing(quiet: false);
+		Engine.Run(0.1f);
+		Bug[] bugs = All<Bug>();
+		Assert.NotEmpty(bugs);
+		Bounds spawn = One<BoxSpawnArea>().collider.bounds;
+		Assert.All(bugs, b => Assert.InRange(b.transform.position.z, spawn.min.z - 0.2f, spawn.max.z + 2));
+		Bug bug = bugs[0];
+		float z = bug.transform.position.z;
+		Engine.Run(1);
+		Assert.True(bug.transform.position.z > z + 1);
+		Bounds area = GameObject.Find("Area").collider.bounds;
+		Assert.All(All<Bug>(), b => Assert.InRange(b.WaypointPosition.x, area.min.x, area.max.x));
+	}
+
+	[Fact]
+	public void Job07_ASquishScoresWithFloatingTextAndAMissResetsTheStreak()
+	{
+		Playing();
+		Player player = Player.Instance;
+		Bug bug = Spawn(Scenes.enemyBug, Vector3.zero);
+		ClickWorld(bug.transform.position);
+		Assert.False(bug.gameObject.active);
+		Assert.Equal(1, Count("deathSound"));
+		Engine.Run(0.3f);
+		Assert.InRange(player.Score, 100, 102);
+		Assert.Equal(1, player.Streak);
+		Assert.Contains(GUI.Items, i => i.text.StartsWith("+10"));
+		Assert.True(Shows(player.Score.ToString()));
+
+		ClickWorld(new Vector3(4, 0, 4));
+		Assert.Equal(0, player.Streak);
+		Assert.Equal(1, player.BugLoverStreak);
+		Assert.Equal(0.5f, player.Accuracy);
+		Assert.NotNull(GameObject.Find("MissFx(Clone)"));
+	}
+
+	[Fact]
+	public void Job08_AnEnemyAtTheGoalCostsALifeAndABonusBugResetsTheBonusStreak()
+	{
+		GameDirector director = Playing();
+		Spawn(Scenes.enemyBug, new Vector3(0, 0, 8.95f));
+		Engine.Run(0.1f);
+		Assert.Equal(2, director.Lives);
+		Assert.Equal(1, Count("lifeLeakSound"));
+
+		Bug life = Spawn(Scenes.lifeBug, new Vector3(-3, 0, 0));
+		ClickWorld(life.transform.position);
+		Assert.Equal(1, Player.Instance.BonusBugStreak);
+		Spawn(Scenes.lifeBug, new Vector3(3, 0, 8.95f));
+		Engine.Run(0.1f);
+		Assert.Equal(0, Player.Instance.BonusBugStreak);
+		Assert.Equal(3, director.Lives);
+	}
+
+	[Fact]
+	public void Job09_SquishStreaksFillThePoolWhichQueuesBonusBugs()
+	{
+		Playing();
+		BonusBugManager bonus = One<BonusBugManager>();
+		Game.EventManager.Broadcast(new Player.StreaksChangedMessage(Player.StreakType.Squish, 0, 5));
+		Assert.Equal(5, bonus.Pool);
+		bonus.Pool += 2 * bonus.poolMax - 5;
+		Assert.Equal(0, bonus.Pool);
+		Engine.Run(0.1f);
+		Assert.Contains(All<Bug>(), b => b.name == "ScoreBug(Clone)");
+	}
+
+	[Fact]
+	public void Job10_HudShowsScoreLivesAndTimeWithTheAlertColourAndFps()
+	{
+		GameDirector director = Garden(Game.DifficultyMode.Normal, 11.5f);
+		Game.ShowFPS = true;
+		Engine.Run(5.3f);
+		Assert.Equal(3, GUI.Items.Count(i => i.text == "lifeIcon"));
+		Assert.True(Shows("0"));
+		Assert.Equal(Color.white, GUI.Items.Last(i => i.text.StartsWith("0:1")).color);
+		Assert.Contains(GUI.Items, i => i.text.StartsWith("FPS: 5"));
+		director.Lives = 1;
+		Engine.Run(1.5f);
+		Assert.Equal(1, GUI.Items.Count(i => i.text == "lifeIcon"));
+		Assert.Equal(Color.red, Item("0:09").color);
+	}
 }
