@@ -50,7 +50,7 @@ public abstract class GameTest : IDisposable
 
 	protected static GameDirector Garden(Game.DifficultyMode mode, float duration = 90)
 	{
-		Boot();
+		if (!GameObject.Find("Game")) Boot();
 		Game.Difficulty = mode;
 		Application.LoadLevel("garden");
 		Engine.Frame();

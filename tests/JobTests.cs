@@ -196,4 +196,88 @@ public class JobTests : GameTest
 		Assert.Equal(1, GUI.Items.Count(i => i.text == "lifeIcon"));
 		Assert.Equal(Color.red, Item("0:09").color);
 	}
+
+	[Fact]
+	public void Job11_TimeUpTicksStopsTheSpawnerAndWinsOnceTheBugsAreGoneAndZeroLivesLose()
+	{
+		GameDirector director = Playing(duration: 10.5f, quiet: false);
+		Game.Cheats = true;
+		BugSpawner spawner = One<BugSpawner>();
+		Engine.Run(10.5f);
+		Assert.Equal(10, Count("finalCountdownTickSound"));
+		Assert.Equal(1, Count("timeUpSound"));
+		Assert.False(spawner.gameObject.active);
+		Assert.NotEqual(GameDirector.GameState.Victory, director.State);
+		foreach (Bug bug in All<Bug>())
+			bug.GetComponent<HealthComponent>().Die(bug.gameObject);
+		Engine.Run(0.1f);
+		Assert.Equal(GameDirector.GameState.Victory, director.State);
+
+		director = Playing(quiet: false);
+		Game.Cheats = false;
+		Engine.Run(3);
+		director.Lives = 0;
+		Engine.Frame();
+		Assert.Equal(GameDirector.GameState.GameOver, director.State);
+		Assert.NotEmpty(All<Bug>());
+		Assert.All(All<Bug>(), b => Assert.False(b.enabled));
+		Assert.Equal("GAME OVER", One<EndGameScreen>().title);
+	}
+
+	[Fact]
+	public void Job12_PauseStopsTimeAndMusicAndResumeReturns()
+	{
+		GameDirector director = Playing();
+		Engine.Run(0.6f);
+		ClickItem("pauseButtonStyle");
+		Assert.Equal(GameDirector.GameState.Paused, director.State);
+		Assert.Equal(0, Time.timeScale);
+		Assert.False(Game.SoundManager.IsPlayingMusic);
+		float left = director.TimeLeftToVictory;
+		Engine.Run(1);
+		Assert.Equal(left, director.TimeLeftToVictory);
+		Assert.Equal(0, Player.Instance.ShotsFired);
+		ClickItem("RESUME");
+		Assert.Equal(GameDirector.GameState.Playing, director.State);
+		Assert.Equal(1, Time.timeScale);
+		Assert.True(Game.SoundManager.IsPlayingMusic);
+	}
+
+	[Fact]
+	public void Job13_CheatButtonsWinAndLose()
+	{
+		GameDirector director = Playing();
+		Game.Cheats = true;
+		Engine.Frame();
+		ClickItem("WIN");
+		Assert.Equal(GameDirector.GameState.Victory, director.State);
+		director = Playing();
+		ClickItem("LOSE");
+		Assert.Equal(GameDirector.GameState.GameOver, director.State);
+	}
+
+	[Fact]
+	public void Job14_EndScreenRevealsEntriesCountsTheTotalAndBlinksOnANewBest()
+	{
+		GameDirector director = Playing();
+		ClickWorld(Spawn(Scenes.enemyBug, Vector3.zero).transform.position);
+		Engine.Run(0.3f);
+		director.Lives = 0;
+		Engine.Run(0.1f);
+		Assert.Equal(1, Count("gameOverSound"));
+		Assert.Equal(Color.white, Item("Earned").color);
+		Assert.Equal(Color.gray, Item(" seconds").color);
+		Engine.Run(8);
+		int total = director.FinalScore.Total;
+		Assert.True(Shows(Utils.FormatScore(total)));
+		Assert.Equal(1, Count("highscoreSound"));
+		Color first = Item(Utils.FormatScore(total)).color;
+		Engine.Run(0.16f);
+		Assert.NotEqual(first, Item(Utils.FormatScore(total)).color);
+		Assert.True(Shows("Menu") && Shows("Leaderboard"));
+		ClickItem("Retry");
+		Assert.Equal("garden", Application.loadedLevelName);
+		Assert.Equal(GameDirector.GameState.Starting, GameDirector.Instance.State);
+		Assert.True(Shows("Highscore: " + Utils.FormatScore(total)));
+	}
 }
