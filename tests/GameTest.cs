@@ -39,13 +39,19 @@ public abstract class GameTest : IDisposable
 		Engine.Frame();
 	}
 
-	/// <summary>A new start after a quit: the same prefs file, everything else anew.</summary>
+	/// <summary>The start scene with the splash screen held, for components of no scene.</summary>
+	protected static void BootStill()
+	{
+		Boot();
+		One<SplashScreen>().enabled = false;
+	}
+
+	/// <summary>Before a new start after a quit: the same prefs file, everything else anew.</summary>
 	protected static void Restart()
 	{
 		Engine.Reset();
 		Engine.Out = null;
 		Scenes.Register();
-		Boot();
 	}
 
 	protected static GameDirector Garden(Game.DifficultyMode mode, float duration = 90)

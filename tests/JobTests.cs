@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -279,5 +281,169 @@ public class JobTests : GameTest
 		Assert.Equal("garden", Application.loadedLevelName);
 		Assert.Equal(GameDirector.GameState.Starting, GameDirector.Instance.State);
 		Assert.True(Shows("Highscore: " + Utils.FormatScore(total)));
+	}
+
+	[Fact]
+	public void Job15_StatsAreCountedSavedOnQuitAndLoadedOnTheNextStartAndApprovalIsAskedOnce()
+	{
+		Scenes.webOSP = Scenes.mobileOSP;
+		GameDirector director = Playing();
+		Assert.True(Logged("PresentUserFeintApprovalModal"));
+		ClickWorld(Spawn(Scenes.enemyBug, Vector3.zero).transform.position);
+		Engine.Run(0.3f);
+		Game.Cheats = true;
+		Engine.Frame();
+		ClickItem("WIN");
+		Assert.Equal(100, OpenFeint.Achievements[546714]);
+		Assert.Contains(new KeyValuePair<long, long>(449754, director.FinalScore.Total), OpenFeint.SubmittedScores);
+		Engine.Quit();
+		Assert.Equal(1, PlayerPrefs.GetInt("Stat.TotalSquishes"));
+		Assert.Equal(0, PlayerPrefs.GetInt("RequestApproval", 1));
+
+		Restart();
+		OpenFeint.Reset();
+		Scenes.webOSP = Scenes.mobileOSP;
+		Boot();
+		Assert.False(Logged("PresentUserFeintApprovalModal"));
+		Assert.Equal(1, Game.Persistence.Stats[PersistenceManager.StatId.TotalSquishes]);
+		Assert.Equal(1, Game.Persistence.Stats[PersistenceManager.StatId.RoundsWonNormal]);
+		Assert.Equal(director.FinalScore.Total, Game.Persistence.GetBestScore(Game.DifficultyMode.Normal));
+	}
+
+	[Fact]
+	public void Job16_ProvidersForwardSubmissionsUnlocksAndViews()
+	{
+		Application.isEditor = true;
+		Boot();
+		Game.Persistence.UnlockAchievement(PersistenceManager.AchievementId.WinEasy);
+		Game.Persistence.ShowLeaderboards();
+		Assert.True(Logged("UnlockAchievement WinEasy"));
+		Assert.Contains("Show", Engine.Log);
+
+		Restart();
+		Boot();
+		Game.Persistence.SubmitHighscore(PersistenceManager.LeaderboardId.ScoreEasy, 900);
+		Game.Persistence.UnlockAchievement(PersistenceManager.AchievementId.BugLover);
+		Assert.Contains(new KeyValuePair<string, int>("ScoreEasy", 900), Kongregate.SubmittedStats);
+		Assert.Contains(new KeyValuePair<string, int>("Achievement.BugLover", 1), Kongregate.SubmittedStats);
+		Assert.Equal(Environment.UserName, Game.Persistence.UserName);
+
+		OpenFeintOSP feint = new GameObject("OpenFeint").AddComponent<OpenFeintOSP>();
+		Engine.Frame();
+		feint.SubmitHighscore(PersistenceManager.LeaderboardId.ScoreEasy, 500);
+		feint.UnlockAchievement(PersistenceManager.AchievementId.WinHard);
+		feint.ShowLeaderboard(PersistenceManager.LeaderboardId.ScoreHard);
+		Assert.Equal(new[] { new KeyValuePair<long, long>(449744, 500), new KeyValuePair<long, long>(577344, 500) }, OpenFeint.SubmittedScores);
+		Assert.Equal(100, OpenFeint.Achievements[546724]);
+		Assert.True(Logged("Highscore submitted: True") && Logged("Achievement unlocked: True"));
+		Assert.True(Logged("LaunchDashboardWithLeaderboardID 449764"));
+	}
+
+	[Fact]
+	public void Job17_SoundChannelsEffectsSwitchAndMusicPlayers()
+	{
+		BootStill();
+		SoundManager sound = Game.SoundManager;
+		AudioClip clip = Scenes.Clip("effect", 1);
+		sound.Play(clip);
+		sound.Play(clip);
+		Assert.Equal(3, sound.GetComponents(typeof(AudioSource)).Length);
+		Engine.Run(1.1f);
+		sound.Play(clip);
+		Assert.Equal(3, sound.GetComponents(typeof(AudioSource)).Length);
+		new GameObject("SoundPlayer").AddComponent<SoundPlayer>().sound = Scenes.Clip("single");
+		new GameObject("RandomSoundPlayer").AddComponent<RandomSoundPlayer>().sounds = new[] { Scenes.Clip("random") };
+		MusicPlayer music = new GameObject("Music").AddComponent<MusicPlayer>();
+		music.music = Scenes.Clip("tune", 60);
+		music.delay = 0.5f;
+		music.fadeInTime = 1;
+		music.volume = 0.8f;
+		Engine.Run(0.3f);
+		Assert.True(Count("single") == 1 && Count("random") == 1);
+		Assert.False(sound.IsPlayingMusic);
+		Engine.Run(0.5f);
+		Assert.True(sound.IsPlayingMusic && sound.IsFadingMusic);
+		Engine.Run(1.1f);
+		Assert.False(sound.IsFadingMusic);
+		Assert.Equal(0.8f, sound.GetComponents(typeof(AudioSource)).Cast<AudioSource>().Single(s => s.loop).volume);
+		sound.PauseMusic();
+		Assert.False(sound.IsPlayingMusic);
+		sound.ResumeMusic();
+		Assert.True(sound.IsPlayingMusic);
+		UnityEngine.Object.Destroy(music.gameObject);
+		Engine.Frame();
+		Assert.False(sound.IsPlayingMusic);
+		sound.SoundFxEnabled = false;
+		sound.Play(clip);
+		Assert.Equal(3, Count("effect"));
+	}
+
+	[Fact]
+	public void Job18_SpritesAreBatchedIntoOneMeshSortedByLayerWithTrails()
+	{
+		BootStill();
+		Sprite far = new GameObject("far").AddComponent<Sprite>();
+		far.texture = Scenes.splat.GetComponent<Sprite>().texture;
+		far.layer = 9;
+		far.color = Color.red;
+		Sprite near = new GameObject("near").AddComponent<Sprite>();
+		near.texture = Scenes.enemyBug.GetComponent<Sprite>().texture;
+		near.layer = 2;
+		near.color = Color.green;
+		near.trailSpriteCount = 2;
+		near.trailAlwaysOn = true;
+		near.transform.position = new Vector3(2, 0, 0);
+		Engine.Run(0.3f);
+		Mesh mesh = One<SpriteRenderer>().GetComponent<MeshFilter>().mesh;
+		Assert.Equal(0.15f, mesh.colors[0].a, 3);
+		Assert.Equal(Color.green, mesh.colors[8]);
+		Assert.Equal(Color.red, mesh.colors[12]);
+		Assert.Equal(new Vector3(1.5f, 0, 0.5f), mesh.vertices[8]);
+		Assert.Equal(new Vector3(-0.5f, 0, 0.5f), mesh.vertices[12]);
+		Assert.Equal(Vector3.zero, mesh.vertices[16]);
+	}
+
+	[Fact]
+	public void Job19_PooledObjectsAreRecycledAndReusedWithStartAgain()
+	{
+		BootStill();
+		GameObject first = ObjectPoolManager.CreatePooled(Scenes.splat, Vector3.zero, Quaternion.identity);
+		Engine.Run(2.1f);
+		Assert.True(first && !first.active);
+		GameObject second = ObjectPoolManager.CreatePooled(Scenes.splat, new Vector3(1, 0, 1), Quaternion.identity);
+		Assert.Same(first, second);
+		Assert.True(second.active);
+		Engine.Run(1.5f);
+		Assert.True(second.active);
+		GameObject plain = new GameObject("plain");
+		ObjectPoolManager.DestroyPooled(plain);
+		Application.LoadLevel("menu");
+		Engine.Frame();
+		Assert.False(plain);
+		Assert.False(first);
+		Assert.NotSame(first, ObjectPoolManager.CreatePooled(Scenes.splat, Vector3.zero, Quaternion.identity));
+	}
+
+	[Fact]
+	public void Job20_ScreenFadeFullscreenImageAndMouseCursor()
+	{
+		BootStill();
+		UnityEngine.Object.Instantiate(Scenes.fadeOut);
+		FullscreenImage image = new GameObject("Image").AddComponent<FullscreenImage>();
+		image.image = Scenes.Tex("full");
+		GameObject pointer = new GameObject("Cursor");
+		MouseCursor cursor = pointer.AddComponent<MouseCursor>();
+		cursor.cursorTexture = Scenes.Tex("cursor");
+		pointer.AddComponent<Animation>().clip = new AnimationClip { name = "press" };
+		Input.mousePosition = new Vector3(100, 860, 0);
+		Engine.Run(0.5f);
+		Assert.InRange(Item("fadeTexture").color.a, 0.45f, 0.55f);
+		Assert.Equal(new Rect(0, 0, 640, 960), Item("full").rect);
+		Assert.False(Screen.showCursor);
+		Assert.Equal(new Rect(90, 90, 20, 20), Item("cursor").rect);
+		cursor.PlayPressAnimation();
+		Assert.True(cursor.animation.IsPlaying("press"));
+		cursor.enabled = false;
+		Assert.True(Screen.showCursor);
 	}
 }
