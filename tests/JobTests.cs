@@ -446,4 +446,144 @@ public class JobTests : GameTest
 		cursor.enabled = false;
 		Assert.True(Screen.showCursor);
 	}
+
+	[Fact]
+	public void Job21_ScrollingCameraTracksTiltsAndShakesAndFaceCameraTurns()
+	{
+		BootStill();
+		GameObject target = new GameObject("Target");
+		target.transform.position = new Vector3(3, 0, 4);
+		GameObject view = new GameObject("Camera");
+		view.AddComponent<Camera>();
+		ScrollingCamera scrolling = view.AddComponent<ScrollingCamera>();
+		view.AddComponent<ScrollingCameraController>().TrackedObject = target;
+		Engine.Run(3);
+		Assert.True(Vector3.Distance(new Vector3(3, 10, 4), view.transform.position) < 0.01f);
+		Assert.True(Vector3.Distance(Vector3.up * -1, view.transform.forward) < 0.01f);
+
+		GameObject victim = new GameObject("Victim");
+		victim.AddComponent<HealthComponent>();
+		victim.AddComponent<ShakeCameraOnTakeDamage>();
+		Engine.Frame();
+		new DamageInfo { damage = 4 }.Apply(victim);
+		Engine.Frame();
+		Assert.True(Vector3.Distance(new Vector3(3, 10, 4), view.transform.position) > 0.01f);
+		Engine.Run(1.5f);
+		Assert.True(Vector3.Distance(new Vector3(3, 10, 4), view.transform.position) < 0.1f);
+
+		scrolling.tiltAngle = 30;
+		Engine.Run(3);
+		Assert.True(Vector3.Distance(new Vector3(0, -Mathf.Cos(30 * Mathf.Deg2Rad), Mathf.Sin(30 * Mathf.Deg2Rad)), view.transform.forward) < 0.01f);
+		GameObject facing = new GameObject("Facing");
+		facing.AddComponent<FaceCamera>();
+		Engine.Frame();
+		Assert.True(Vector3.Dot((view.transform.position - facing.transform.position).normalized, facing.transform.forward) > 0.99f);
+	}
+
+	[Fact]
+	public void Job22_MoversMoveTurnPushBobGrowLockSnapTrackAndRandomize()
+	{
+		BootStill();
+		ConstantMove move = new GameObject("Move").AddComponent<ConstantMove>();
+		move.velocity = new Vector3(1, 0, 0);
+		ConstantRotation turn = new GameObject("Turn").AddComponent<ConstantRotation>();
+		GameObject pushed = new GameObject("Pushed");
+		pushed.AddComponent<Rigidbody>();
+		pushed.AddComponent<ConstantPhysicsVelocity>().force = new Vector3(0, 0, 100);
+		Oscillate bob = new GameObject("Bob").AddComponent<Oscillate>();
+		GrowOverTime grow = new GameObject("Grow").AddComponent<GrowOverTime>();
+		grow.maxGrowthDuration = 0.5f;
+		LockedAltitude locked = new GameObject("Locked").AddComponent<LockedAltitude>();
+		locked.altitude = 7;
+		GameObject snap = new GameObject("Snap");
+		snap.transform.position = new Vector3(1, 5, 1);
+		snap.AddComponent<SnapToGround>();
+		PositionTracker tracker = new GameObject("Tracker").AddComponent<PositionTracker>();
+		tracker.target = move.transform;
+		TransformRandomizer randomized = new GameObject("Randomized").AddComponent<TransformRandomizer>();
+		GameObject painted = new GameObject("Painted");
+		painted.AddComponent<MeshRenderer>();
+		Material[] materials = { new Material(null), new Material(null) };
+		painted.AddComponent<MaterialRandomizer>().materials = materials;
+		Engine.Run(1);
+		Assert.Equal(1, move.transform.position.x, 1);
+		Assert.Equal(90, turn.transform.rotation.eulerAngles.y, 0);
+		Assert.True(pushed.rigidbody.velocity.z > 40 && pushed.transform.position.z > 20);
+		Assert.Equal(0.5f * Mathf.Sin(Time.time), bob.transform.position.y, 3);
+		Assert.InRange(grow.transform.localScale.x, 1.49f, 1.56f);
+		Assert.Equal(7, locked.transform.position.y);
+		Assert.Equal(0.05f, snap.transform.position.y);
+		Assert.Equal(move.transform.position, tracker.transform.position);
+		Assert.InRange(randomized.transform.localScale.x, 1, 2);
+		Assert.Contains(painted.renderer.material, materials);
+		UnityEngine.Object.Destroy(move.gameObject);
+		Engine.Run(0.1f);
+		Assert.False(tracker);
+	}
+
+	[Fact]
+	public void Job23_DelayedSpawnDestroyWithChildrenStopEmittingAndClearParticles()
+	{
+		BootStill();
+		DelayedSpawn delayed = new GameObject("Delayed").AddComponent<DelayedSpawn>();
+		delayed.prefab = Scenes.missFx;
+		delayed.delay = 0.5f;
+		GameObject parent = new GameObject("Parent");
+		GameObject child = new GameObject("Child");
+		child.transform.parent = parent.transform;
+		parent.AddComponent<DestroyWithChildren>();
+		GameObject emitter = new GameObject("Emitter");
+		emitter.AddComponent<ParticleEmitter>().particleCount = 12;
+		emitter.AddComponent<StopEmitting>().delay = 0.3f;
+		emitter.AddComponent<ClearParticlesOnDisable>();
+		Engine.Run(0.4f);
+		Assert.Null(GameObject.Find("MissFx(Clone)"));
+		Assert.False(emitter.particleEmitter.emit);
+		Assert.Null(emitter.GetComponent<StopEmitting>());
+		Engine.Run(0.2f);
+		Assert.NotNull(GameObject.Find("MissFx(Clone)"));
+		Assert.True(parent);
+		UnityEngine.Object.Destroy(child);
+		Engine.Run(0.1f);
+		Assert.False(parent);
+		emitter.active = false;
+		Assert.Equal(0, emitter.particleEmitter.particleCount);
+	}
+
+	[Fact]
+	public void Job24_HealthRegenSplashDamageOnDeathCirclesAndKnockback()
+	{
+		BootStill();
+		GameObject bomb = new GameObject("Bomb");
+		bomb.AddComponent<HealthComponent>().maxHealth = 1;
+		bomb.AddComponent<SphereCollider>();
+		bomb.AddComponent<SplashDamageOnDeath>();
+		GameObject tank = new GameObject("Tank");
+		tank.transform.position = new Vector3(2, 0, 0);
+		tank.AddComponent<SphereCollider>();
+		HealthComponent health = tank.AddComponent<HealthComponent>();
+		health.applyKnockback = true;
+		Rigidbody body = tank.AddComponent<Rigidbody>();
+		HealthRegen regen = tank.AddComponent<HealthRegen>();
+		regen.regenPerTick = 5;
+		Engine.Frame();
+		regen.DelayNextTick(1);
+		new DamageInfo { damage = 1 }.Apply(bomb);
+		Assert.Equal(85, health.Health);
+		Assert.True(body.velocity.x > 0 && body.velocity.y > 0);
+		Engine.Run(1.1f);
+		Assert.Equal(90, health.Health);
+		Assert.Equal(new[] { tank.collider }, SplashDamage.FindCollidersInCircle(new Vector3(3.4f, 5, 0), 1));
+	}
+
+	[Fact]
+	public void Job25_CatmullRomSplinesPassThroughTheirInnerPoints()
+	{
+		CatmullRom curve = new CatmullRom(new Vector3(0, 0, 0), new Vector3(1, 2, 0), new Vector3(3, 2, 1), new Vector3(4, 0, 1));
+		Assert.Equal(new Vector3(1, 2, 0), curve.Solve(0));
+		Assert.Equal(new Vector3(3, 2, 1), curve.Solve(1));
+		Assert.Equal(new Vector3(2, 2.25f, 0.5f), curve.Solve(0.5f));
+		CatmullRom2D flat = new CatmullRom2D(new Vector2(0, 0), new Vector2(1, 2), new Vector2(3, 2), new Vector2(4, 0));
+		Assert.Equal(new Vector2(2, 2.25f), flat.Solve(0.5f));
+	}
 }
