@@ -145,7 +145,7 @@ public class Player : MonoBehaviour
 	
 	public string GetAccuracyString(string format)
 	{
-		return (100.0f*Accuracy).ToString("N0");
+		return (100.0f*Accuracy).ToString(format);
 	}
 	
 	private int bugLoverStreak = 0;

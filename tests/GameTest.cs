@@ -65,13 +65,16 @@ public abstract class GameTest : IDisposable
 		return director;
 	}
 
-	/// <summary>A round past its countdown; with quiet set, nothing spawns by itself.</summary>
+	/// <summary>A round past its countdown; with quiet set, no bug is about and none spawns by itself.</summary>
 	protected static GameDirector Playing(Game.DifficultyMode mode = Game.DifficultyMode.Normal, float duration = 90, bool quiet = true)
 	{
 		GameDirector director = Garden(mode, duration);
 		Engine.Run(5.3f);
 		Assert.Equal(GameDirector.GameState.Playing, director.State);
-		if (quiet) One<SpawnScheduler>().enabled = false;
+		if (!quiet) return director;
+		One<SpawnScheduler>().enabled = false;
+		One<BugSpawner>().enabled = false;
+		foreach (Bug bug in All<Bug>()) ObjectPoolManager.DestroyPooled(bug.gameObject);
 		return director;
 	}
 
