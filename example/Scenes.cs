@@ -297,7 +297,7 @@ public static class Scenes
 		goal.AddComponent<GoalTrigger>();
 		GameObject spawn = Box("SpawnArea", new Vector3(0, 0, -9.5f), new Vector3(10, 0, 1));
 		BoxSpawnArea spawnArea = spawn.AddComponent<BoxSpawnArea>();
-		GameObject clickable = Box("ClickableArea", new Vector3(0, 0, -1), new Vector3(16, 2, 21));
+		GameObject clickable = Box("ClickableArea", new Vector3(0, 0, -1), new Vector3(12, 2, 21));
 
 		GameDirector director = new GameObject("GameDirector").AddComponent<GameDirector>();
 		director.easyDifficulty = easySpawner;
@@ -312,8 +312,8 @@ public static class Scenes
 		director.pauseButtonStyle = Style("pauseButtonStyle");
 		director.gamePausedLabelRect = new Rect(120, 320, 400, 100);
 		director.resumeButtonRect = new Rect(170, 430, 300, 70);
-		director.cheatWinButtonRect = new Rect(10, 90, 90, 50);
-		director.cheatLoseButtonRect = new Rect(10, 150, 90, 50);
+		director.cheatWinButtonRect = new Rect(5, 90, 60, 50);
+		director.cheatLoseButtonRect = new Rect(5, 150, 60, 50);
 		director.gameOverScreen = new GameDirector.EndGameScreenSettings { title = "GAME OVER", titleColor = Color.red, sound = Clip("gameOverSound") };
 		director.victoryScreen = new GameDirector.EndGameScreenSettings { title = "VICTORY!", titleColor = Color.green, sound = Clip("victorySound") };
 		director.spawnArea = spawnArea;

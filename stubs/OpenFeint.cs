@@ -62,10 +62,13 @@ public static class OpenFeint
 		if (OnUserLoggedIn != null) OnUserLoggedIn(localUserName);
 	}
 
-	/// <summary>Forgets approval, scores and achievements, as a new install would.</summary>
+	/// <summary>Forgets approval, listeners, scores and achievements, as a new install would.</summary>
 	public static void Reset()
 	{
 		approved = false;
+		OnUserLoggedIn = null;
+		OnAchievementUnlocked = null;
+		OnHighScoreSubmitted = null;
 		SubmittedScores.Clear();
 		Achievements.Clear();
 	}
