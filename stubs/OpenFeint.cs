@@ -7,7 +7,7 @@ using UnityEngine;
 
 public static class OpenFeint
 {
-	public enum eDashboardPage { Default, Leaderboards, Achievements }
+	public enum eDashboardPage { Default }
 
 	public static event Action<string> OnUserLoggedIn;
 	public static event Action<bool> OnAchievementUnlocked;

@@ -138,8 +138,6 @@ namespace UnityEngine
 		Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
 		string playing;
 
-		public bool isPlaying { get { return playing != null; } }
-
 		public void AddClip(AnimationClip clip, string newName) { clips[newName] = clip; }
 
 		public bool IsPlaying(string name) { return playing == name; }

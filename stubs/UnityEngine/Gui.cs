@@ -53,7 +53,6 @@ namespace UnityEngine
 	{
 		public Font font;
 		public GUIStyle label = new GUIStyle { name = "label" };
-		public GUIStyle button = new GUIStyle { name = "button" };
 	}
 
 	public class GUIContent
@@ -72,14 +71,13 @@ namespace UnityEngine
 	}
 
 	/// <summary>One drawn item of the last frame: kind (button, label, texture), its text, style
-	/// or texture name, its screen rect (from the top left), color and depth.</summary>
+	/// or texture name, its screen rect (from the top left) and color.</summary>
 	public class GuiItem
 	{
 		public string kind;
 		public string text;
 		public Rect rect;
 		public Color color;
-		public int depth;
 
 		public override string ToString() { return kind + " \"" + text + "\" " + rect; }
 	}
@@ -113,7 +111,7 @@ namespace UnityEngine
 		internal static void Record(string kind, string text, Rect area, Color tint)
 		{
 			if (Event.current.type == EventType.Repaint)
-				Items.Add(new GuiItem { kind = kind, text = text, rect = ToScreen(area), color = tint, depth = depth });
+				Items.Add(new GuiItem { kind = kind, text = text, rect = ToScreen(area), color = tint });
 		}
 
 		internal static bool Press(string text, Rect area)
