@@ -143,9 +143,10 @@ public class ScoringTests : GameTest
 	}
 
 	[Fact]
-	public void EndScreenCounterRampsAndStaysStillWithoutANewBest()
+	public void EndScreenCounterRampsStaysStillWithoutANewBestAndItsButtonsLead()
 	{
 		PlayerPrefs.SetInt("Stat.BestScoreNormal", 1000000);
+		Application.isEditor = true;
 		GameDirector director = Playing();
 		Squish(Scenes.enemyBug, Vector3.zero);
 		director.Lives = 0;
@@ -157,5 +158,9 @@ public class ScoringTests : GameTest
 		Engine.Run(0.2f);
 		Assert.Equal(color, Item(Utils.FormatScore(director.FinalScore.Total)).color);
 		Assert.Equal(0, Count("highscoreSound"));
+		ClickItem("Leaderboard");
+		Assert.True(Logged("ShowLeaderboard ScoreNormal"));
+		ClickItem("Menu");
+		Assert.Equal("menu", Application.loadedLevelName);
 	}
 }
