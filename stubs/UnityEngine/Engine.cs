@@ -192,8 +192,15 @@ namespace UnityEngine
 			foreach (Component c in go.components.ToList())
 			{
 				if (value) Wake(c);
-				else if (c.awoken && c is Behaviour && ((Behaviour)c).enabled) Call(c, "OnDisable");
+				else Disable(c);
 			}
+		}
+
+		/// <summary>OnDisable for an awoken, enabled behaviour whose object goes inactive or away.</summary>
+		static void Disable(Component c)
+		{
+			Behaviour b = c as Behaviour;
+			if (c.awoken && b != null && b.enabled) Call(c, "OnDisable");
 		}
 
 		internal static void Destroy(Object obj)
@@ -206,8 +213,7 @@ namespace UnityEngine
 			if (go.destroyed) return;
 			foreach (Transform child in go.transform.children.ToList()) Kill(child.gameObject);
 			if (go.activeSelf)
-				foreach (Component c in go.components.ToList())
-					if (c.awoken && c is Behaviour && ((Behaviour)c).enabled) Call(c, "OnDisable");
+				foreach (Component c in go.components.ToList()) Disable(c);
 			go.destroyed = true;
 			foreach (Component c in go.components) c.destroyed = true;
 			go.transform.parent = null;
@@ -217,7 +223,7 @@ namespace UnityEngine
 		static void Kill(Component c)
 		{
 			if (c.destroyed) return;
-			if (c.awoken && c.gameObject.activeSelf && c is Behaviour && ((Behaviour)c).enabled) Call(c, "OnDisable");
+			if (c.gameObject.activeSelf) Disable(c);
 			c.destroyed = true;
 			c.gameObject.components.Remove(c);
 		}
