@@ -150,11 +150,11 @@ namespace UnityEngine
 			Pass(guis, EventType.Layout, depths);
 			if (Input.down)
 			{
-				List<MonoBehaviour> front = guis.OrderBy(g => depths[g]).ThenByDescending(g => guis.IndexOf(g)).ToList();
+				List<MonoBehaviour> front = guis.OrderBy(g => depths.GetValueOrDefault(g)).ThenByDescending(g => guis.IndexOf(g)).ToList();
 				Pass(front, EventType.MouseDown, depths);
 			}
 			Items.Clear();
-			Pass(guis.OrderByDescending(g => depths[g]).ThenBy(g => guis.IndexOf(g)).ToList(), EventType.Repaint, depths);
+			Pass(guis.OrderByDescending(g => depths.GetValueOrDefault(g)).ThenBy(g => guis.IndexOf(g)).ToList(), EventType.Repaint, depths);
 		}
 
 		static void Pass(List<MonoBehaviour> guis, EventType type, Dictionary<MonoBehaviour, int> depths)
