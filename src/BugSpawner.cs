@@ -27,6 +27,7 @@ public abstract class BugSpawner : Spawner {
 	public Bug Spawn(Bug prefab) {
 		if (!spawnArea) {
 			Debug.LogError("Invalid SpawnArea oject on " + gameObject.name + " when spawning " + prefab.name);
+			return null;
 		}
 		return Spawn(prefab, spawnArea.FindRandomSpawnPoint(0.5f), goal);
 	}
@@ -36,6 +37,7 @@ public abstract class BugSpawner : Spawner {
 		GameObject bugObj = ObjectPoolManager.CreatePooled(prefab.gameObject, pos, transform.rotation);
 		Bug bug = bugObj.GetComponent(typeof(Bug)) as Bug;
 		Initialize(bug);
+		bug.Goal = goal;
 		bug.Spawn();
 		return bug;
 	}

@@ -155,7 +155,7 @@ public class EndGameScreen : BasePanel
 
         totalScore = 0;
         displayedTotalScore = 0;
-        nextScoreEntryTime = Time.time;
+        nextScoreEntryTime = Time.realtimeSinceStartup;
     }
 
     private void UpdateScoreAnimation()
@@ -166,7 +166,7 @@ public class EndGameScreen : BasePanel
 
         // At most one entry is revealed per call, and the next is held back scoreEntryInterval
         // seconds.
-        if (pendingScoreEntries.Count > 0 && now >= nextScoreEntryTime)
+        if (pendingScoreEntries != null && pendingScoreEntries.Count > 0 && now >= nextScoreEntryTime)
         {
             FinalScoreData.Entry e = pendingScoreEntries[0];
 

@@ -58,7 +58,7 @@ public class EventManager : MonoBehaviour {
 		if (listeners.ContainsKey(msgType)) {
 			List<object> list = listeners[msgType];
 		
-			foreach(object m in list) {
+			foreach(object m in list.ToArray()) {
 				MessageDelegate<T> action = m as MessageDelegate<T>;
 				action(msg);
 			}

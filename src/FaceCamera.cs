@@ -19,7 +19,7 @@ public class FaceCamera : MonoBehaviour
 	
 	void UpdateFacing()
 	{
-		if (Camera.current)
-			transform.LookAt(Camera.current.transform);
+		if (Camera.main)
+			transform.LookAt(Camera.main.transform);
 	}
 }

@@ -223,11 +223,11 @@ public class GameDirector : BaseGUI {
 		}
 	}
 	
-	void Awake()
+	void OnEnable()
 	{
 		useGUILayout = false;
 
-		// Subscribes in Awake so goal hits are heard from the start; OnDisable removes the
+		// Subscribes in OnEnable so goal hits are heard from the start; OnDisable removes the
 		// listener.
 		Game.EventManager.AddListener<GoalTrigger.ObjectReachedGoalMessage>(OnObjectReachedGoal);
 	}
@@ -599,6 +599,7 @@ public class GameDirector : BaseGUI {
 	void EndGame(GameState state)
 	{
 		Game.SoundManager.StopMusic(0.5f);
+		StopCoroutine("InitialCountdownCoroutine");
 
 		// The score is computed before State changes, so handlers of the GameOver or Victory
 		// message find FinalScore already set.
@@ -632,7 +633,8 @@ public class GameDirector : BaseGUI {
 	/// </summary>
 	void FreezeBugs() 
 	{
-		bugSpawner.gameObject.active = false;
+		if (bugSpawner)
+			bugSpawner.gameObject.active = false;
 		
 		Object[] objects = FindObjectsOfType(typeof(Bug));
 		

@@ -142,7 +142,7 @@ public class MainMenu : BaseGUI
             // the fade runs.
             GUI.DrawTexture(buttonRect, buttonStyle.active.background, ScaleMode.StretchToFill, true);
         }
-        else if (GUI.Button(buttonRect, string.Empty, buttonStyle))
+        else if (GUI.Button(buttonRect, string.Empty, buttonStyle) && !difficultyPicked)
         {
             Game.SoundManager.PlayRandom(startButtonSounds);
 			

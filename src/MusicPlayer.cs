@@ -23,7 +23,7 @@ public class MusicPlayer : MonoBehaviour
 
 	void OnDisable ()
 	{
-	    if (Game.SoundManager.IsPlayingMusic && !Game.SoundManager.IsFadingMusic && Game.SoundManager.CurrentMusic == music)
+	    if (stopOnDisable && Game.SoundManager.IsPlayingMusic && !Game.SoundManager.IsFadingMusic && Game.SoundManager.CurrentMusic == music)
 		Game.SoundManager.StopMusic();
 	}
 }

@@ -1,7 +1,7 @@
 /*
  * Adapts the OpenFeint social service to the OnlineServiceProvider contract by translating the
  * game's leaderboard and achievement enums into the service's numeric board and achievement IDs.
- * Awake fills three lookup maps, Start configures the dashboard and attaches service callbacks,
+ * Awake fills three lookup maps, Start configures the dashboard, OnEnable attaches the callbacks,
  * and OnDisable detaches them. Every submit, unlock and show call first looks up its enum. A
  * result of 0 means there is no mapping, so the call logs a warning and skips the service. A score
  * can be posted twice: once to the visible board and once to a paired replica board.
@@ -115,13 +115,17 @@ public class OpenFeintOSP : OnlineServiceProvider
     {
 		OpenFeint.SetDashboardOrientation(orientation);
 		OpenFeint.allowNotifications = true;
+    }
+	
+	void OnEnable()
+	{
 		OpenFeint.OnUserLoggedIn += OpenFeint_OnUserLoggedIn;
 		OpenFeint.OnAchievementUnlocked += OpenFeint_OnAchievementUnlocked;
         OpenFeint.OnHighScoreSubmitted += OpenFeint_OnHighScoreSubmitted;
     }
 	
 	/// <summary>
-	/// Detaches the handlers that Start attached, so the service stops calling into a disabled
+	/// Detaches the handlers that OnEnable attached, so the service stops calling into a disabled
 	/// object.
 	/// </summary>
 	void OnDisable()

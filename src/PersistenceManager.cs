@@ -127,7 +127,8 @@ public class PersistenceManager : MonoBehaviour
 		OnlineServiceProvider prefab = TestOSP;
 		if (Application.isEditor == false)
 			prefab = WebOSP;
-		CreateOSP(prefab);
+		if (prefab != null)
+			CreateOSP(prefab);
 	}
 	
 	/// <summary>

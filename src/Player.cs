@@ -102,6 +102,7 @@ public class Player : MonoBehaviour
 	private Vector3 lastHitPos = Vector3.zero;
 	
 	private int shots = 0;
+	private int shotsHit = 0;
 	public int ShotsFired
 	{
 		get { return shots; }
@@ -139,7 +140,7 @@ public class Player : MonoBehaviour
 		{
 			if(ShotsFired < 1) return 0.0f;
 			
-			return (float)Squishes/(float)ShotsFired;
+			return (float)shotsHit/(float)ShotsFired;
 		}
 	}
 	
@@ -195,6 +196,10 @@ public class Player : MonoBehaviour
 	{
 		hud = GetComponent(typeof(PlayerHud)) as PlayerHud;
 		faction = GetComponent(typeof(Faction)) as Faction;
+	}
+	
+	void OnEnable()
+	{
 		Game.EventManager.AddListener<GoalTrigger.ObjectReachedGoalMessage>(OnObjectReachedGoal);
 	}
 	
@@ -268,6 +273,8 @@ public class Player : MonoBehaviour
 			if (hitMissFx)
 				Instantiate(hitMissFx, pos + 0.5f * Vector3.up, Quaternion.identity);
 		}
+		else
+			++shotsHit;
 		
 		++ShotsFired;
 	}
@@ -386,7 +393,8 @@ public class Player : MonoBehaviour
 			{
 				int finalScore = ApplyStreakBonus(ApplyDistanceBonus(bug.score, bug.TotalPercentTraveled));
 				RegisterKill(bug.transform.position, finalScore);
-				++Streak;
+				if (!faction.IsFriendly(go))
+					++Streak;
 				
 				if (Streak > 1)
 					hud.WriteStreak(bug.transform.position - 0.5f * Vector3.forward, Streak);

@@ -34,7 +34,7 @@ public class SplashDamage
             // outside the circle but whose extents reach into it still count.
             float colliderRadiusSq = col.bounds.extents.sqrMagnitude;
             Debug.Log( "Collider " + col.gameObject.name + " sqr radius = " + colliderRadiusSq );
-            if( delta.sqrMagnitude > radiusSq + colliderRadiusSq )
+            if( delta.sqrMagnitude > radiusSq + colliderRadiusSq + 2.0f * radius * Mathf.Sqrt( colliderRadiusSq ) )
                 continue;
 
             colliders.Add( col );

@@ -21,7 +21,7 @@ public class SpriteManager : MonoBehaviour
 			spriteRenderers.Add(component as SpriteRenderer);
 		
 		SpriteRenderer immediateSpriteRenderer = GetComponent(typeof(SpriteRenderer)) as SpriteRenderer;
-		if (immediateSpriteRenderer)
+		if (immediateSpriteRenderer && !spriteRenderers.Contains(immediateSpriteRenderer))
 			spriteRenderers.Add(immediateSpriteRenderer);
 	}
 	

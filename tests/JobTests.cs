@@ -22,6 +22,13 @@ public class JobTests : GameTest
 		Assert.False(Game.SoundManager.MusicEnabled);
 		Assert.True(Game.SoundManager.SoundFxEnabled);
 		Assert.Equal(1234, Game.Persistence.GetBestScore(Game.DifficultyMode.Hard));
+		int heard = 0;
+		EventManager.MessageDelegate<GameDirector.LivesChangedMessage> once = null;
+		once = m => Game.EventManager.RemoveListener(once);
+		Game.EventManager.AddListener(once);
+		Game.EventManager.AddListener<GameDirector.LivesChangedMessage>(m => heard++);
+		Game.EventManager.Broadcast(new GameDirector.LivesChangedMessage(3, 2));
+		Assert.Equal(1, heard);
 	}
 
 	[Fact]
@@ -128,6 +135,11 @@ public class JobTests : GameTest
 		Assert.True(bug.transform.position.z > z + 1);
 		Bounds area = GameObject.Find("Area").collider.bounds;
 		Assert.All(All<Bug>(), b => Assert.InRange(b.WaypointPosition.x, area.min.x, area.max.x));
+		BugSpawner spawner = One<BugSpawner>();
+		Bug prefab = Scenes.enemyBug.GetComponent<Bug>();
+		Assert.Same(GameObject.Find("Area").collider, spawner.Spawn(prefab, Vector3.zero, GameObject.Find("Area").collider).Goal);
+		spawner.spawnArea = null;
+		Assert.Null(spawner.Spawn(prefab));
 	}
 
 	[Fact]
@@ -262,6 +274,11 @@ public class JobTests : GameTest
 	public void Job14_EndScreenRevealsEntriesCountsTheTotalAndBlinksOnANewBest()
 	{
 		GameDirector director = Playing();
+		GameObject early = (GameObject)UnityEngine.Object.Instantiate(Scenes.endGameScreen);
+		Engine.Frame();
+		Assert.True(Shows("Total Score") && Shows("Menu"));
+		UnityEngine.Object.Destroy(early);
+		Engine.Frame();
 		ClickWorld(Spawn(Scenes.enemyBug, Vector3.zero).transform.position);
 		Engine.Run(0.3f);
 		director.Lives = 0;
@@ -373,6 +390,12 @@ public class JobTests : GameTest
 		UnityEngine.Object.Destroy(music.gameObject);
 		Engine.Frame();
 		Assert.False(sound.IsPlayingMusic);
+		MusicPlayer kept = new GameObject("Kept").AddComponent<MusicPlayer>();
+		kept.music = Scenes.Clip("theme", 60);
+		kept.stopOnDisable = false;
+		Engine.Run(0.1f);
+		kept.gameObject.active = false;
+		Assert.True(sound.IsPlayingMusic);
 		sound.SoundFxEnabled = false;
 		sound.Play(clip);
 		Assert.Equal(3, Count("effect"));

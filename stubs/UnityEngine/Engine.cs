@@ -34,6 +34,7 @@ namespace UnityEngine
 		{
 			public MonoBehaviour owner;
 			public IEnumerator body;
+			public string name;
 			public float until = -1;
 			public int frame;
 		}
@@ -334,11 +335,16 @@ namespace UnityEngine
 
 		// ---- coroutines and Invoke ----
 
-		internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator body)
+		internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator body, string name = null)
 		{
-			Routine r = new Routine { owner = owner, body = body };
+			Routine r = new Routine { owner = owner, body = body, name = name };
 			if (Step(r)) routines.Add(r);
 			return new Coroutine();
+		}
+
+		internal static void StopRoutines(MonoBehaviour owner, string name)
+		{
+			routines.RemoveAll(r => r.owner == owner && r.name == name);
 		}
 
 		static bool Step(Routine r)
@@ -444,6 +450,7 @@ namespace UnityEngine
 				}
 			foreach (Routine r in routines.ToList())
 			{
+				if (!routines.Contains(r)) continue;
 				if (!r.owner || !r.owner.gameObject.activeSelf) { routines.Remove(r); continue; }
 				bool due = r.until < 0 ? r.frame < Time.frameCount : Time.time >= r.until;
 				if (due && !Step(r)) routines.Remove(r);

@@ -238,8 +238,10 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
-			return StartCoroutine((IEnumerator)Engine.Call(this, methodName, value, value != null));
+			return Engine.StartRoutine(this, (IEnumerator)Engine.Call(this, methodName, value, value != null), methodName);
 		}
+
+		public void StopCoroutine(string methodName) { Engine.StopRoutines(this, methodName); }
 
 		public void Invoke(string methodName, float time) { Engine.Schedule(this, methodName, time); }
 	}
