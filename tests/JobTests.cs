@@ -405,17 +405,17 @@ public class JobTests : GameTest
 	public void Job18_SpritesAreBatchedIntoOneMeshSortedByLayerWithTrails()
 	{
 		BootStill();
-		Sprite far = new GameObject("far").AddComponent<Sprite>();
-		far.texture = Scenes.splat.GetComponent<Sprite>().texture;
-		far.layer = 9;
-		far.color = Color.red;
-		Sprite near = new GameObject("near").AddComponent<Sprite>();
-		near.texture = Scenes.enemyBug.GetComponent<Sprite>().texture;
-		near.layer = 2;
-		near.color = Color.green;
-		near.trailSpriteCount = 2;
-		near.trailAlwaysOn = true;
-		near.transform.position = new Vector3(2, 0, 0);
+		Sprite high = new GameObject("high").AddComponent<Sprite>();
+		high.texture = Scenes.splat.GetComponent<Sprite>().texture;
+		high.layer = 9;
+		high.color = Color.red;
+		Sprite low = new GameObject("low").AddComponent<Sprite>();
+		low.texture = Scenes.enemyBug.GetComponent<Sprite>().texture;
+		low.layer = 2;
+		low.color = Color.green;
+		low.trailSpriteCount = 2;
+		low.trailAlwaysOn = true;
+		low.transform.position = new Vector3(2, 0, 0);
 		Engine.Run(0.3f);
 		Mesh mesh = One<SpriteRenderer>().GetComponent<MeshFilter>().mesh;
 		Assert.Equal(0.15f, mesh.colors[0].a, 3);
