@@ -20,7 +20,6 @@ public class SplashDamage
     {
         Object[] objects = Object.FindObjectsOfType( typeof( Collider ) );
         List<Collider> colliders = new List<Collider>();
-        float radiusSq = radius * radius;
         foreach( Object obj in objects )
         {
             Collider col = obj as Collider;
@@ -34,7 +33,7 @@ public class SplashDamage
             // outside the circle but whose extents reach into it still count.
             float colliderRadiusSq = col.bounds.extents.sqrMagnitude;
             Debug.Log( "Collider " + col.gameObject.name + " sqr radius = " + colliderRadiusSq );
-            if( delta.sqrMagnitude > radiusSq + colliderRadiusSq + 2.0f * radius * Mathf.Sqrt( colliderRadiusSq ) )
+            if( delta.magnitude > radius + Mathf.Sqrt( colliderRadiusSq ) )
                 continue;
 
             colliders.Add( col );

@@ -137,7 +137,8 @@ public class JobTests : GameTest
 		Assert.All(All<Bug>(), b => Assert.InRange(b.WaypointPosition.x, area.min.x, area.max.x));
 		BugSpawner spawner = One<BugSpawner>();
 		Bug prefab = Scenes.enemyBug.GetComponent<Bug>();
-		Assert.Same(GameObject.Find("Area").collider, spawner.Spawn(prefab, Vector3.zero, GameObject.Find("Area").collider).Goal);
+		Collider other = GameObject.Find("Area").collider;
+		Assert.Same(other, spawner.Spawn(prefab, Vector3.zero, other).Goal);
 		spawner.spawnArea = null;
 		Assert.Null(spawner.Spawn(prefab));
 	}
