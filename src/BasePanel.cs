@@ -9,8 +9,8 @@ public abstract class BasePanel : BaseGUI
     public bool stealUIEvents = false;
     public Texture2D fullscreenBackgroundImage;
     public Texture2D backgroundImage;
-    public float panelWidth = 640;
-    public float panelHeight = 960;
+    public float panelWidth = UIManager.VirtualScreenWidth;
+    public float panelHeight = UIManager.VirtualScreenHeight;
     public Vector2 innerMargin = new Vector2( 10f, 10f );
 
     // Note that GUIStyles would be useless here since we can't set a background image.
@@ -25,8 +25,8 @@ public abstract class BasePanel : BaseGUI
             GUI.DrawTexture( UIManager.VirtualScreenRect, fullscreenBackgroundImage, ScaleMode.StretchToFill );
 
         // Center the panel on the virtual screen
-        float panelY = 0.5f * ( 960f - panelHeight );
-        float panelX = 0.5f * ( 640f - panelWidth );
+        float panelY = 0.5f * ( UIManager.VirtualScreenHeight - panelHeight );
+        float panelX = 0.5f * ( UIManager.VirtualScreenWidth - panelWidth );
         GUILayout.BeginArea( new Rect( panelX, panelY, panelWidth, panelHeight ) );
 
         GUI.DrawTexture( new Rect( 0f, 0f, panelWidth, panelHeight ), backgroundImage, ScaleMode.StretchToFill );

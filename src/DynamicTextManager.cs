@@ -103,7 +103,7 @@ public class DynamicTextManager : BaseGUI
     {
         Vector3 nc = Game.UI.InvScaleMatrix * Camera.main.WorldToScreenPoint( worldPos );
         nc.x -= ( width / 2 );
-        nc.y = 960f - nc.y - ( height / 2 );
+        nc.y = UIManager.VirtualScreenHeight - nc.y - ( height / 2 );
         return new Rect( nc.x, nc.y, width, height );
     }
 
