@@ -94,11 +94,11 @@ public class HealthComponent : MonoBehaviour
         {
             if( useKnockbackConstraints )
             {
-                Vector3 component = new Vector3( knockbackConstraints.x * dmgInfo.knockback.x,
+                Vector3 constrainedKnockback = new Vector3( knockbackConstraints.x * dmgInfo.knockback.x,
                     knockbackConstraints.y * dmgInfo.knockback.y, knockbackConstraints.z * dmgInfo.knockback.z );
-                component.Normalize();
-                component *= dmgInfo.knockback.magnitude;
-                rigidbody.AddForce( component, ForceMode.Impulse );
+                constrainedKnockback.Normalize();
+                constrainedKnockback *= dmgInfo.knockback.magnitude;
+                rigidbody.AddForce( constrainedKnockback, ForceMode.Impulse );
             }
             else
             {

@@ -33,9 +33,9 @@ public class ScrollingCamera : MonoBehaviour {
 
 	private Vector3 GetIdealCameraDirection() {
 		if (tiltAngle != 0) {
-			float tan = Mathf.Cos(Mathf.Deg2Rad * tiltAngle);
-			float tl = Mathf.Sin(Mathf.Deg2Rad * tiltAngle);
-			return new Vector3(0f, -tan, tl);
+			float cos = Mathf.Cos(Mathf.Deg2Rad * tiltAngle);
+			float sin = Mathf.Sin(Mathf.Deg2Rad * tiltAngle);
+			return new Vector3(0f, -cos, sin);
 		} else if (orientation == Orientation.Side) {
 			return Vector3.forward;
 		} else {

@@ -16,7 +16,7 @@ public class SplashDamage
     public bool attenuate = true;
 
     // NOTE: not perfect, but good enough
-    public static Collider[] FindCollidersInCircle(Vector3 screenPos, float radius)
+    public static Collider[] FindCollidersInCircle(Vector3 center, float radius)
     {
         Object[] objects = Object.FindObjectsOfType( typeof( Collider ) );
         List<Collider> colliders = new List<Collider>();
@@ -26,7 +26,7 @@ public class SplashDamage
             if( !col )
                 continue;
 
-            Vector3 delta = (col.transform.position - screenPos);
+            Vector3 delta = (col.transform.position - center);
             delta.y = 0.0f;
 
             // Use the collider's bounds so that colliders whose origin lies
