@@ -35,7 +35,7 @@ public class HealthComponent : MonoBehaviour
 
     public float HealthPercent
     {
-        get { return (float)health / (float)maxHealth; }
+        get { return (float)health / maxHealth; }
     }
 
     // Use this for initialization

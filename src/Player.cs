@@ -140,7 +140,7 @@ public class Player : MonoBehaviour
 		{
 			if(ShotsFired < 1) return 0.0f;
 			
-			return (float)shotsHit/(float)ShotsFired;
+			return (float)shotsHit/ShotsFired;
 		}
 	}
 	

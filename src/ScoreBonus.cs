@@ -37,7 +37,7 @@ public class ScoreBonus : Bonus {
 		PlayerHud ph = Player.Instance.GetComponent(typeof(PlayerHud)) as PlayerHud;
 		if (ph) {
 			// Split the signs up in a circle around the object.
-			float theta = -2f * Mathf.PI * ((float)hitCount / (float)hitScore.Length);
+			float theta = -2f * Mathf.PI * ((float)hitCount / hitScore.Length);
 			Vector3 offset = new Vector3(scoreDisplayRadius * Mathf.Cos(theta),
 										 0f,
 										 scoreDisplayRadius * Mathf.Sin(theta));

@@ -21,7 +21,7 @@ public class SpriteRenderInfo
 
 	public SpriteRenderInfo()
 	{
-		sortIndex = (nextSortIndex = nextSortIndex + 1) % 999999;
+		sortIndex = ++nextSortIndex % 999999;
 	}
 }
 
