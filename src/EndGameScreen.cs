@@ -6,11 +6,8 @@
  * total and the navigation buttons. Entries not yet revealed are still drawn grayed out, so the
  * layout keeps its full height from the first frame.
  */
-using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Object = UnityEngine.Object;
-using Random = UnityEngine.Random;
 
 public class EndGameScreen : BasePanel
 {

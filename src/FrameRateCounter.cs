@@ -3,10 +3,7 @@
  * elapsed time and turns them into a rate once per refreshInterval, and the component disables
  * itself at start when the game's FPS option is off.
  */
-using System;
 using UnityEngine;
-using Object = UnityEngine.Object;
-using Random = UnityEngine.Random;
 
 public class FrameRateCounter : MonoBehaviour
 {

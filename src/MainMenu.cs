@@ -6,12 +6,8 @@
  * in shuffled rounds with random pauses between them. Every PushGuiMatrix is paired with a
  * PopGuiMatrix so the shared matrix stack stays balanced.
  */
-using System;
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
-using Object = UnityEngine.Object;
-using Random = UnityEngine.Random;
 
 public class MainMenu : BaseGUI
 {

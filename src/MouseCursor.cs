@@ -3,10 +3,7 @@
  * depth so it sits above other GUI. While a GUI control holds the mouse, the system cursor returns
  * and the texture is hidden; disabling the component restores the system cursor.
  */
-using System;
 using UnityEngine;
-using Object = UnityEngine.Object;
-using Random = UnityEngine.Random;
 
 public class MouseCursor : MonoBehaviour
 {

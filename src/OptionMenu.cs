@@ -5,11 +5,7 @@
  * from credits or destroys the panel's object. After drawing, mouse events are marked used, so GUI
  * code handled later in the same event does not react to clicks on the panel.
  */
-using System;
-using System.Linq;
 using UnityEngine;
-using Object = UnityEngine.Object;
-using Random = UnityEngine.Random;
 
 public class OptionMenu : BasePanel
 {

@@ -2,11 +2,7 @@
  * Draws a full-screen texture whose alpha moves linearly over duration after an initial delay: a
  * fade-in goes from opaque to clear, a fade-out from clear to opaque, at GUI depth zpos.
  */
-using System;
-using System.Linq;
 using UnityEngine;
-using Object = UnityEngine.Object;
-using Random = UnityEngine.Random;
 
 public class ScreenFade : MonoBehaviour
 {

@@ -4,10 +4,7 @@
  * When autoDestroy is set, it then returns its object to the pool, leaving the text running in the
  * manager.
  */
-using System;
 using UnityEngine;
-using Object = UnityEngine.Object;
-using Random = UnityEngine.Random;
 
 public class Text3D : MonoBehaviour
 {

@@ -4,12 +4,8 @@
  * and deactivation sounds. Both Label overloads reuse one GUIStyle, so each call overwrites the
  * previous color and font before drawing.
  */
-using System;
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Object = UnityEngine.Object;
-using Random = UnityEngine.Random;
 
 public class UIManager : MonoBehaviour
 {
