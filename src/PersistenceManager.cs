@@ -315,7 +315,6 @@ public class PersistenceManager : MonoBehaviour
 		// Looked up on every state change, so Game.Difficulty must be a mapped mode even for
 		// states that change nothing.
 		DifficultyInfo info = difficultyInfo[Game.Difficulty];
-		int score, streak;
 		if (msg.NewValue == GameDirector.GameState.Victory)
 		{
 			// unlock win achievement
@@ -339,12 +338,12 @@ public class PersistenceManager : MonoBehaviour
 			// Posts the round's own score and streak, not the stored bests. Example: with a best
 			// of 1200 and a round of 900, the stat stays 1200 but 900 is submitted. TotalSquishes
 			// sends the running lifetime count.
-			score = GameDirector.Instance.FinalScore.Total;
+			int score = GameDirector.Instance.FinalScore.Total;
 			if (score > Stats[info.BestScoreStat])
 			{
 				Stats[info.BestScoreStat] = score;
 			}
-			streak = Player.Instance.BestStreak;
+			int streak = Player.Instance.BestStreak;
 			if (streak > Stats[info.BestSquishStreakStat])
 			{
 				Stats[info.BestSquishStreakStat] = streak;
