@@ -16,14 +16,12 @@ public abstract class GameTest : IDisposable
 
 	protected GameTest()
 	{
-		Engine.Reset();
-		Engine.Out = null;
+		Restart();
 		PlayerPrefs.Path = prefs;
 		UnityEngine.Random.seed = 7;
 		OpenFeint.Reset();
 		Kongregate.SubmittedStats.Clear();
 		Game.Difficulty = Game.DifficultyMode.Normal;
-		Scenes.Register();
 	}
 
 	public void Dispose()

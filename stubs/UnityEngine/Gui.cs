@@ -106,7 +106,7 @@ namespace UnityEngine
 			return new Rect(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Abs(b.x - a.x), Math.Abs(b.y - a.y));
 		}
 
-		static Rect Local(Rect r) { return new Rect(r.x + origin.x, r.y + origin.y, r.width, r.height); }
+		internal static Rect Local(Rect r) { return new Rect(r.x + origin.x, r.y + origin.y, r.width, r.height); }
 
 		internal static void Record(string kind, string text, Rect area, Color tint)
 		{
@@ -234,7 +234,7 @@ namespace UnityEngine
 
 		public static void BeginArea(Rect screenRect)
 		{
-			Rect r = new Rect(screenRect.x + GUI.origin.x, screenRect.y + GUI.origin.y, screenRect.width, screenRect.height);
+			Rect r = GUI.Local(screenRect);
 			groups.Push(new Group { rect = r, area = true, savedOrigin = GUI.origin });
 			GUI.origin = new Vector2(r.x, r.y);
 		}
